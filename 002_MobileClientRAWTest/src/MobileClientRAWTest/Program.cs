@@ -287,7 +287,8 @@ namespace MobileClientRAWTest
             sb.AppendLine(String.Format("Version: {0}", Environment.OSVersion.Version));
 
             sb.AppendLine(String.Format("Computername: {0}", Environment.MachineName));
-            sb.AppendLine(String.Format("Systemverzeichnis: {0}", Path.GetPathRoot(Environment.SystemDirectory)));
+            // Under Mono the system directory is empty, which GetPathRoot rejects.
+            sb.AppendLine(String.Format("Systemverzeichnis: {0}", String.IsNullOrEmpty(Environment.SystemDirectory) ? String.Empty : Path.GetPathRoot(Environment.SystemDirectory)));
 
             return sb.ToString();
         }

@@ -51,9 +51,8 @@ namespace PelviVel
         private bool disposedValue = false;
 
         /// <summary>
-        /// raiseDataRecivedMessageOnce only decides the notice at the start of readInput.
-        /// isDataRecivedMessageRaisedOnce limits the per-record trace to the first pass of the read
-        /// loop.
+        /// With raiseDataRecivedMessageOnce set, isDataRecivedMessageRaisedOnce limits the
+        /// per-record trace to the first pass of the read loop; otherwise every pass is traced.
         /// </summary>
         private bool raiseDataRecivedMessageOnce;
         private bool isDataRecivedMessageRaisedOnce;
@@ -340,8 +339,8 @@ namespace PelviVel
                     RaiseDataRecivedMessage("Länge des Contents invalid (PING?)!");
                 }
 
-                // After the first pass RaiseDataRecivedMessage stays silent, so only the first
-                // record is traced in detail.
+                // With raiseDataRecivedMessageOnce set, RaiseDataRecivedMessage stays silent after
+                // the first pass, so only the first record is traced in detail.
                 this.isDataRecivedMessageRaisedOnce = true;
             }
         }
@@ -397,11 +396,11 @@ namespace PelviVel
         #endregion
 
         /// <summary>
-        /// Checks only isDataRecivedMessageRaisedOnce, not raiseDataRecivedMessageOnce.
+        /// Traces every pass, or only the first one when raiseDataRecivedMessageOnce is set.
         /// </summary>
         private void RaiseDataRecivedMessage(string message)
         {
-            if (!this.isDataRecivedMessageRaisedOnce)
+            if (!this.raiseDataRecivedMessageOnce || !this.isDataRecivedMessageRaisedOnce)
             {
                 RaiseMessage(message);
             }
