@@ -38,6 +38,8 @@ namespace VehicleServer
             records = File.ReadAllLines(recordsPath).Where(line => line.Length > 0).ToArray();
 
             TcpListener listener = new TcpListener(IPAddress.Loopback, PORT);
+            // A restarted stand-in can listen again while closed connections still wait on the port.
+            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             listener.Start();
             Console.WriteLine("Lausche auf Port {0} mit {1} Datensätzen.", PORT, records.Length);
 
