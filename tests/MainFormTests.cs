@@ -287,6 +287,29 @@ namespace Tests
                         Assert.Same(carbonFilters[0], classicFilters[0].CarbonFilterContainerReference);
                         Assert.Equal("Golf günstig", carbonFilters[0].filtername);
                         Assert.True(SaveEnabled(mainForm));
+
+                        // A conversion that throws: a filter without modell.
+                        classicFilters.Add(new ClassicFilterContainer { modell = null });
+                        typeof(MainForm).GetMethod("StartFilterConverterBackgroundWorker", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mainForm, null);
+                        return true;
+                    },
+                    () =>
+                    {
+                        Form messageBox = Application.OpenForms.OfType<Form>().FirstOrDefault(form => form.Visible && form.GetType().Name == "MessageBoxForm");
+                        if (messageBox == null)
+                        {
+                            return false;
+                        }
+
+                        messageBox.Close();
+                        return true;
+                    },
+                    () =>
+                    {
+                        // The menus work again, and nothing from an earlier conversion is saved.
+                        Assert.True(Field<ToolStripMenuItem>(mainForm, "dataToolStripMenuItem").Enabled);
+                        Assert.True(Field<ToolStripMenuItem>(mainForm, "extrasToolStripMenuItem").Enabled);
+                        Assert.False(SaveEnabled(mainForm));
                         return true;
                     }
                 };
@@ -340,15 +363,29 @@ namespace Tests
                 List<CarbonFilterContainer> carbonFilters = Field<List<CarbonFilterContainer>>(mainForm, "carbonFilters");
                 ToolStripMenuItem removeFilter = Field<ToolStripMenuItem>(mainForm, "removeFilterToolStripMenuItem");
 
+                ContextMenuStrip contextMenu = Field<ContextMenuStrip>(mainForm, "classicfilterListViewContextMenuStrip");
+
                 return new Func<bool>[]
                 {
                     CancelStartDialog,
-                    Load(mainForm, ClassicFiltersPath),
+                    () =>
+                    {
+                        Load(mainForm, ClassicFiltersPath)();
+                        // The conversion is still running: Löschen is disabled and removes nothing.
+                        listView.Items[0].Selected = true;
+                        contextMenu.Show(listView, new Point(5, 5));
+                        Assert.False(removeFilter.Enabled);
+                        contextMenu.Close();
+                        removeFilter.PerformClick();
+                        Assert.Equal(2, classicFilters.Count);
+                        return true;
+                    },
                     Converted(mainForm),
                     () =>
                     {
                         ClassicFilterContainer golf = classicFilters[0];
-                        listView.Items[0].Selected = true;
+                        contextMenu.Show(listView, new Point(5, 5));
+                        contextMenu.Close();
                         removeFilter.PerformClick();
 
                         Assert.Single(listView.Items);

@@ -348,6 +348,8 @@ namespace ClassicFilterConverter
                 // already converted keep their names.
                 this.useDefaultCarbonFilterName = settingsForm.UseCarbonDefaultFilterNames;
             }
+
+            settingsForm.Dispose();
         }
         #endregion
 
@@ -420,11 +422,12 @@ namespace ClassicFilterConverter
         {
             String initialDirectory = String.Empty;
 
-            // Order of preference: the last chosen file, the Classic program data folder, then the
-            // general program data folder. An empty string leaves the dialog's own default.
+            // Order of preference: the folder of the last chosen file, the Classic program data
+            // folder, then the general program data folder. An empty string leaves the dialog's own
+            // default.
             if (String.IsNullOrEmpty(this.lastSelectedClassicFiltersReadPath) == false)
             {
-                initialDirectory = this.lastSelectedClassicFiltersReadPath;
+                initialDirectory = Path.GetDirectoryName(this.lastSelectedClassicFiltersReadPath);
             }
             else if (Directory.Exists(DraromexDirectories.ClassicProgramData))
             {
@@ -677,7 +680,7 @@ namespace ClassicFilterConverter
             // Carbon program data folder.
             if (String.IsNullOrEmpty(this.lastSelectedCarbonFiltersSavePath) == false)
             {
-                initialDirectory = this.lastSelectedCarbonFiltersSavePath;
+                initialDirectory = Path.GetDirectoryName(this.lastSelectedCarbonFiltersSavePath);
             }
             else if (Directory.Exists(DraromexDirectories.CarbonProgramDataFilter))
             {
@@ -832,19 +835,24 @@ namespace ClassicFilterConverter
         }
 
         /// <summary>
-        /// Raised on the UI thread, so controls can be touched here. The menus are re-enabled only
-        /// when the conversion ended without an exception.
+        /// Raised on the UI thread, so controls can be touched here. The menus are re-enabled
+        /// whether or not the conversion threw.
         /// </summary>
         private void OnFilterConverterCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            this.dataToolStripMenuItem.Enabled = true;
+            this.extrasToolStripMenuItem.Enabled = true;
+
             if (e.Error != null)
             {
+                // The carbon filters of an earlier conversion no longer match the loaded filters,
+                // so they are not left to be saved.
+                this.carbonFilters.Clear();
+                this.UpdateStatus("Fehler beim Konvertieren der Filter.");
                 MessageBox.Show("Fehler: " + e.Error.Message);
             }
             else
             {
-                this.dataToolStripMenuItem.Enabled = true;
-                this.extrasToolStripMenuItem.Enabled = true;
                 this.toolStripStatusLabel.Text = "Filter erfolgreich konvertiert. Fertig zum Speichern.";
             }
         }
@@ -896,6 +904,9 @@ namespace ClassicFilterConverter
                 string menuItemText = isActive == true ? "Deaktivieren" : "Aktivieren";
 
                 this.setFilterIsActiveToolStripMenuItem.Text = menuItemText;
+                // The running conversion reads and refills the filter lists, so nothing is deleted
+                // from them until it has finished.
+                this.removeFilterToolStripMenuItem.Enabled = this.filterConverterBackgroundWorker.IsBusy == false;
             }
             else
             {
