@@ -4,8 +4,11 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using MobileClientRAWTest.Classes;
 using PelviVel;
 using Xunit;
 
@@ -133,18 +136,77 @@ namespace Tests
                 Stop(server);
             }
 
-            // A thread asleep before its reconnect at the time of Dispose starts one last attempt.
-            WaitFor(() => messages.Contains("Thread wird NICHT neugestartet, weil der MobileClient disposed wird!"), "kein Reconnect nach Dispose");
+            // A thread asleep before its reconnect at the time of Dispose starts no new one.
             int started = Count(messages, "Thread wird gestartet...");
+            WaitFor(() => messages.Contains("Thread wird NICHT neugestartet, weil der MobileClient disposed wird!"), "kein Reconnect nach Dispose");
             Thread.Sleep(2500);
             Assert.Equal(started, Count(messages, "Thread wird gestartet..."));
+        }
+
+        [Fact]
+        public void AFailedConnectionIsClosedBeforeTheReconnect()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 80);
+            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            listener.Start();
+            ConcurrentQueue<string> messages = new ConcurrentQueue<string>(), cars = new ConcurrentQueue<string>();
+            ConcurrentQueue<Exception> exceptions = new ConcurrentQueue<Exception>();
+            MobileClient mobileClient = Connect("42", false, messages, cars, exceptions);
+            try
+            {
+                WaitFor(listener.Pending, "Verbindung");
+                using (Socket first = listener.AcceptSocket())
+                {
+                    // The reply ends after its headers, so reading the answer fails.
+                    first.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\n\r\n"));
+                    first.Shutdown(SocketShutdown.Send);
+                    first.ReceiveTimeout = 5000;
+                    // Reads the request, then the end that the client's close sends.
+                    while (first.Receive(new byte[1024]) > 0)
+                    {
+                    }
+                }
+                WaitFor(() => Count(messages, "Thread wird gestartet...") >= 2, "Reconnect");
+            }
+            finally
+            {
+                mobileClient.Dispose();
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void TheLoggerWritesWhatIsStillQueuedAtStop()
+        {
+            string logPath = Path.Combine(BinDirectory, "QueueLogger.txt");
+            File.Delete(logPath);
+            QueueLogger logger = new QueueLogger(logPath);
+            for (int i = 0; i < 1000; i++)
+            {
+                logger.AddToQueue("Eintrag " + i);
+            }
+            logger.Start();
+            logger.Stop();
+
+            WaitFor(() =>
+            {
+                if (!File.Exists(logPath))
+                {
+                    return false;
+                }
+                using (StreamReader reader = new StreamReader(new FileStream(logPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    return reader.ReadToEnd().Contains("-Ende-");
+                }
+            }, "Ende");
+            Assert.Contains("]: Eintrag 999" + Environment.NewLine + "-", File.ReadAllText(logPath));
         }
 
         /// <summary>
         /// Runs the built program in a terminal, as a user does (Console.ReadKey needs one), and
         /// answers each expected text with the given input.
         /// </summary>
-        static string RunProgram(string arguments, params string[] expectedAndInput)
+        static string RunProgram(string lang, string arguments, params string[] expectedAndInput)
         {
             ProcessStartInfo startInfo = new ProcessStartInfo("script", "-qec \"mono '" + Path.Combine(BinDirectory, "MobileClientRAWTest.exe") + "' " + arguments + "\" /dev/null")
             {
@@ -153,7 +215,7 @@ namespace Tests
                 RedirectStandardOutput = true,
                 StandardOutputEncoding = Encoding.UTF8
             };
-            startInfo.EnvironmentVariables["LANG"] = "de_DE.UTF-8";
+            startInfo.EnvironmentVariables["LANG"] = lang;
             startInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
             startInfo.EnvironmentVariables["TERM"] = "xterm";
 
@@ -194,7 +256,7 @@ namespace Tests
         [Fact]
         public void ProgramTakesItsChoicesFromArgumentsOrPromptsAndLogsFromStartToEnde()
         {
-            string output = RunProgram("", "Bitte ClientId eingeben", "\r", "Mehrere Fahrzeuge ausgeben", "\r", "Keine ClientID, keine Kekse!", "x");
+            string output = RunProgram("de_DE.UTF-8", "", "Bitte ClientId eingeben", "\r", "Mehrere Fahrzeuge ausgeben", "\r", "Keine ClientID, keine Kekse!", "x");
             Assert.DoesNotContain("Instanziiere den mobile-Client", output);
 
             string logPath = Path.Combine(BinDirectory, DateTime.Now.ToString("d", new CultureInfo("de-DE")) + " Log.txt");
@@ -202,7 +264,7 @@ namespace Tests
             Process server = StartVehicleServer();
             try
             {
-                output = RunProgram("", "Bitte ClientId eingeben", "42\r", "Mehrere Fahrzeuge ausgeben", "j\r", Records.Last(), "x", "Logger disposed.", "x");
+                output = RunProgram("de_DE.UTF-8", "", "Bitte ClientId eingeben", "42\r", "Mehrere Fahrzeuge ausgeben", "j\r", Records.Last(), "x", "Logger disposed.", "x");
                 Assert.Contains("ClientID: 42", output);
                 Assert.Contains("Nur ein Fahrzeug zeigen: False", output);
                 Assert.Contains("Thread disposed.", output);
@@ -213,12 +275,16 @@ namespace Tests
                 Assert.Contains("ClientID: 42", log);
                 Assert.EndsWith("Ende" + new string('-', 46) + Environment.NewLine, log);
 
-                output = RunProgram("id=42", "Mehrere Fahrzeuge ausgeben", "n\r", Records.First(), "x", "Logger disposed.", "x");
+                output = RunProgram("de_DE.UTF-8", "id=42", "Mehrere Fahrzeuge ausgeben", "n\r", Records.First(), "x", "Logger disposed.", "x");
                 Assert.DoesNotContain("Bitte ClientId eingeben", output);
                 Assert.Contains("Nur ein Fahrzeug zeigen: True", output);
 
-                output = RunProgram("id=42 many", "Nur ein Fahrzeug zeigen: False", "", Records.Last(), "x", "Logger disposed.", "x");
+                // A short date with slashes still names one file beside the exe.
+                logPath = Path.Combine(BinDirectory, DateTime.Now.ToString("d", new CultureInfo("en-US")).Replace('/', '-') + " Log.txt");
+                File.Delete(logPath);
+                output = RunProgram("en_US.UTF-8", "id=42 many", "Nur ein Fahrzeug zeigen: False", "", Records.Last(), "x", "Logger disposed.", "x");
                 Assert.DoesNotContain("Mehrere Fahrzeuge ausgeben", output);
+                Assert.Contains("ClientID: 42", File.ReadAllText(logPath));
             }
             finally
             {

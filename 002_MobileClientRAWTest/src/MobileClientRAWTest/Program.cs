@@ -203,8 +203,8 @@ namespace MobileClientRAWTest
             appDirectory = GetApplicationDirectory();
             Console.WriteLine("Programmverzeichnis ermittelt.");
 
-            // The name is today's short date plus Log.txt, so runs on the same day append to one
-            // file.
+            // The name is today's short date, with any slash made a dash, plus Log.txt, so runs on
+            // the same day append to one file.
             logFileName = GetLogFileNameWithExtension();
 
             Console.WriteLine("Baue Log Pfad zusammen...");
@@ -227,7 +227,7 @@ namespace MobileClientRAWTest
 
         static string GetLogFileNameWithExtension()
         {
-            return String.Format("{0} Log.txt", DateTime.Now.ToShortDateString());
+            return String.Format("{0} Log.txt", DateTime.Now.ToShortDateString().Replace('/', '-'));
         }
 
         /// <summary>
@@ -307,6 +307,7 @@ namespace MobileClientRAWTest
                 if (rkey != null)
                 {
                     returnValue = rkey.GetValue(key);
+                    rkey.Close();
                 }
             }
 

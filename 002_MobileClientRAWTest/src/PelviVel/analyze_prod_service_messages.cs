@@ -4,7 +4,8 @@
  * expects a length line and a content line. An ok answer leads into a loop that reads further
  * length and content pairs and passes long content lines to CarReceived. Progress is reported
  * through MessageRecived with the text as sender. An exception on that path, unless the client is
- * disposed, starts a fresh connection thread after one second and also goes to ClientException.
+ * disposed, closes the connection, starts a fresh connection thread after one second and also goes
+ * to ClientException.
  */
 using System;
 using System.Linq;
@@ -37,7 +38,8 @@ namespace PelviVel
         private string myHost = "";
         /// <summary>
         /// myTcp and myReader are replaced by each connection thread, including threads started for
-        /// a reconnect. Dispose closes whichever client is current.
+        /// a reconnect, after the failed thread has closed its own. Dispose closes whichever client
+        /// is current.
         /// </summary>
         private TcpClient myTcp = null;
 
@@ -238,14 +240,26 @@ namespace PelviVel
                 // read fail, the thread ends here instead of reconnecting.
                 if (!disposedValue)
                 {
+                    // Closes this thread's socket, and with it the reader and writer on its stream,
+                    // before the new thread replaces them.
+                    myTcp.Close();
+
                     RaiseMessage("Führe Thread.Sleep von 1s aus...");
                     System.Threading.Thread.Sleep(1000);
                     RaiseMessage("hread.Sleep durchgeführt.");
 
-                    RaiseMessage("Starte den Thread erneut...");
-                    // The new thread connects with a new TcpClient, while this one goes on to
-                    // raise ClientException and then ends.
-                    StartThread();
+                    // Dispose may have run during the sleep; then no new thread is started.
+                    if (!disposedValue)
+                    {
+                        RaiseMessage("Starte den Thread erneut...");
+                        // The new thread connects with a new TcpClient, while this one goes on to
+                        // raise ClientException and then ends.
+                        StartThread();
+                    }
+                    else
+                    {
+                        RaiseMessage("Thread wird NICHT neugestartet, weil der MobileClient disposed wird!");
+                    }
 
                     RaiseMessage("Führe ClientException-Event aus...");
                     ClientExceptionEventHandler clientEx = ClientException;

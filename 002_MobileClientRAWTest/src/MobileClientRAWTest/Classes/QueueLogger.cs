@@ -2,7 +2,8 @@
  * Buffers log entries in a queue that any thread can fill, and a BackgroundWorker thread writes
  * them to a text file opened for appending. Producers and the worker share the queue under a lock
  * on the queue itself. Start opens the file and begins the write loop. Stop and Dispose only set
- * flags; on its next check the worker writes an end marker and closes the file.
+ * flags; the worker then writes what is still queued, an end marker, and closes the file. A
+ * failure in the worker is reported on the console.
  */
 using System;
 using System.Collections.Generic;
@@ -76,6 +77,7 @@ namespace MobileClientRAWTest.Classes
         {
             var bgWorker = new BackgroundWorker();
             bgWorker.DoWork += OnBackgroundWorkerDoWork;
+            bgWorker.RunWorkerCompleted += OnBackgroundWorkerRunWorkerCompleted;
 
             return bgWorker;
         }
@@ -90,8 +92,8 @@ namespace MobileClientRAWTest.Classes
                 swriter.WriteLine("----------------------------------------------Start----------------------------------------------");
                 
                 // Polls without waiting and takes at most one entry per pass while holding the
-                // lock.
-                while (running && !isDisposing)
+                // lock. After Stop or Dispose it goes on until the queue is empty.
+                while ((running && !isDisposing) || logMessagesQueue.Count > 0)
                 {
                     lock (logMessagesQueue)
                     {
@@ -124,6 +126,14 @@ namespace MobileClientRAWTest.Classes
                 }
 
                 swriter.WriteLine("----------------------------------------------Ende----------------------------------------------");
+            }
+        }
+
+        private void OnBackgroundWorkerRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null)
+            {
+                Console.WriteLine("Der Logger schreibt nicht mehr: {0}", e.Error.Message);
             }
         }
     }
