@@ -431,7 +431,7 @@ namespace ClassicFilterConverter
             }
             else if (Directory.Exists(DraromexDirectories.ClassicProgramData))
             {
-                initialDirectory = DraromexDirectories.ClassicProgramData; ;
+                initialDirectory = DraromexDirectories.ClassicProgramData;
             }
             else if (Directory.Exists(DraromexDirectories.ProgramData))
             {
@@ -446,16 +446,16 @@ namespace ClassicFilterConverter
             this.UpdateStatus("Filter werden geladen...");
 
             ClassicFiltersXmlReader classicFiltersXmlReader = new ClassicFiltersXmlReader(filename);
-            List<ClassicFilterContainer> banane = classicFiltersXmlReader.Read();
+            List<ClassicFilterContainer> loadedClassicFilters = classicFiltersXmlReader.Read();
             // Only a non-empty result replaces the loaded filters and starts a conversion. A null
             // or empty result keeps the previous filters and list, and the caller reports no error
             // for it.
-            if (banane != null && banane.Count > 0)
+            if (loadedClassicFilters != null && loadedClassicFilters.Count > 0)
             {
                 // Cleared and refilled in place, because ConvertFilters reads this.classicFilters
                 // on the worker thread.
                 this.classicFilters.Clear();
-                this.classicFilters.AddRange(banane);
+                this.classicFilters.AddRange(loadedClassicFilters);
 
                 this.UpdateStatus("Filter erfolgreich geladen.");
                 this.UpdateClassicFilterListView();
@@ -627,7 +627,7 @@ namespace ClassicFilterConverter
         {
             CarbonFiltersXmlWriter carbonFiltersXmlWriter;
             String filename;
-            Boolean? fehlerBeimSpeichern = null;
+            Boolean? saved = null;
 
             filename = this.GetCarbonFiltersSavePath();
 
@@ -637,16 +637,16 @@ namespace ClassicFilterConverter
                 try
                 {
                     carbonFiltersXmlWriter.Write(this.carbonFilters);
-                    fehlerBeimSpeichern = true;
+                    saved = true;
                 }
                 catch (Exception exception)
                 {
-                    fehlerBeimSpeichern = false;
+                    saved = false;
                     MessageBox.Show("Unerwartete Ausnahme: " + exception.Message);
                 }
             }
 
-            return fehlerBeimSpeichern;
+            return saved;
         }
 
         private String GetCarbonFiltersSavePath()
@@ -862,17 +862,17 @@ namespace ClassicFilterConverter
             String message = String.Empty;
             // null means the dialog was cancelled, false that writing threw, true that it
             // succeeded.
-            Boolean? error = this.TrySaveCarbonFilters();
+            Boolean? saved = this.TrySaveCarbonFilters();
 
-            if (!error.HasValue)
+            if (!saved.HasValue)
             {
                 message = "Das Speichern der Carbon Filter wurde vom Benutzer abgebrochen";
             }
-            else if (error == false)
+            else if (saved == false)
             {
                 message = "Eine Ausnahme ist beim Speichern der Carbon Filter aufgetreten";
             }
-            else if (error == true)
+            else if (saved == true)
             {
                 message = "Das Speichern der Carbon Filter war erfolgreich";
             }

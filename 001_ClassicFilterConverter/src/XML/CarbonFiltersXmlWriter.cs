@@ -465,16 +465,13 @@ namespace ClassicFilterConverter.XML
                 ignore_leer_farbe.AppendChild(xmlDoc.CreateTextNode(boolToString(carbonFilters[i].ignoreLeerFarbe)));
                 filter.AppendChild(ignore_leer_farbe);
 
-                // The local variable names here differ from the pattern, but the element names
-                // "IgnoreLeerFreitext", "IgnoreLeerGetriebe" and "IgnoreLeerKlima" are what end up
-                // in the file.
-                XmlNode igonre_leer_freitext = xmlDoc.CreateElement("IgnoreLeerFreitext");
-                igonre_leer_freitext.AppendChild(xmlDoc.CreateTextNode(boolToString(carbonFilters[i].ignoreLeerFreitext)));
-                filter.AppendChild(igonre_leer_freitext);
+                XmlNode ignore_leer_freitext = xmlDoc.CreateElement("IgnoreLeerFreitext");
+                ignore_leer_freitext.AppendChild(xmlDoc.CreateTextNode(boolToString(carbonFilters[i].ignoreLeerFreitext)));
+                filter.AppendChild(ignore_leer_freitext);
 
-                XmlNode igonre_leer_getriebe = xmlDoc.CreateElement("IgnoreLeerGetriebe");
-                igonre_leer_getriebe.AppendChild(xmlDoc.CreateTextNode(boolToString(carbonFilters[i].ignoreLeerGetriebe)));
-                filter.AppendChild(igonre_leer_getriebe);
+                XmlNode ignore_leer_getriebe = xmlDoc.CreateElement("IgnoreLeerGetriebe");
+                ignore_leer_getriebe.AppendChild(xmlDoc.CreateTextNode(boolToString(carbonFilters[i].ignoreLeerGetriebe)));
+                filter.AppendChild(ignore_leer_getriebe);
 
                 XmlNode ignore_leer_hubraum = xmlDoc.CreateElement("IgnoreLeerHubraum");
                 ignore_leer_hubraum.AppendChild(xmlDoc.CreateTextNode(boolToString(carbonFilters[i].ignoreLeerHubraum)));
@@ -488,9 +485,9 @@ namespace ClassicFilterConverter.XML
                 ignore_leer_kilometerstand.AppendChild(xmlDoc.CreateTextNode(boolToString(carbonFilters[i].ignoreLeerKilometerstand)));
                 filter.AppendChild(ignore_leer_kilometerstand);
 
-                XmlNode igonre_leer_klima = xmlDoc.CreateElement("IgnoreLeerKlima");
-                igonre_leer_klima.AppendChild(xmlDoc.CreateTextNode(boolToString(carbonFilters[i].ignoreLeerKlima)));
-                filter.AppendChild(igonre_leer_klima);
+                XmlNode ignore_leer_klima = xmlDoc.CreateElement("IgnoreLeerKlima");
+                ignore_leer_klima.AppendChild(xmlDoc.CreateTextNode(boolToString(carbonFilters[i].ignoreLeerKlima)));
+                filter.AppendChild(ignore_leer_klima);
 
                 XmlNode ignore_leer_kw = xmlDoc.CreateElement("IgnoreLeerKw");
                 ignore_leer_kw.AppendChild(xmlDoc.CreateTextNode(boolToString(carbonFilters[i].ignoreLeerKw)));
