@@ -187,7 +187,7 @@ namespace MobileClientRAWTest
             {
                 title += String.Format("[{0}]", Assembly.GetEntryAssembly().GetName().Version);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 title = "MobileClientAnalyzes";
             }

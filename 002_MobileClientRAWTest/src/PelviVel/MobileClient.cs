@@ -234,7 +234,6 @@ namespace PelviVel
                 // Exceptions from connecting, writing or reading all land here, including receive
                 // timeouts thrown inside readInput.
                 RaiseExceptionMessage(e);
-                Exception ex = e;
                 RaiseMessage("Versuche den Thread neu zu starten (Reconnect)...");
                 // If Dispose has already set the flag, for example when its socket close made a
                 // read fail, the thread ends here instead of reconnecting.
@@ -265,7 +264,7 @@ namespace PelviVel
                     ClientExceptionEventHandler clientEx = ClientException;
                     if(clientEx != null)
                     {
-                        clientEx(ex);
+                        clientEx(e);
                         RaiseMessage("ClientException-Event ausgeführt.");
                     }
                     else
@@ -333,12 +332,11 @@ namespace PelviVel
                     catch (Exception e)
                     {
                         RaiseExceptionMessage(e, "Unerwarteter Fehler aufgetreten (Exception)!");
-                        Exception ex = e;
                         RaiseMessage("Führe ClientException-Event aus...");
                         var ev = ClientException;
                         if (ev != null)
                         {
-                            ev(ex);
+                            ev(e);
                             RaiseMessage("ClientException-Event ausgeführt.");
                         }
                         else
@@ -391,7 +389,6 @@ namespace PelviVel
                 catch (Exception e)
                 {
                     RaiseExceptionMessage(e);
-                    Exception ex = e;
                 }
             }
             else
